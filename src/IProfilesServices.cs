@@ -2,7 +2,6 @@ using log4net;
 using QuickScanToolModels;
 using QuickScanToolModels.Profile;
 using QuickScanToolModels.Twain;
-using QuickScanToolServices.Extensions;
 using System.Collections.Generic;
 using TWAINCommWrapper;
 
