@@ -83,7 +83,7 @@ namespace QuickScanToolServices
 
                 // An empty or non-numeric Type parses to 0, which is then cast to the connection
                 // type.
-                int.TryParse(information["Setting"]["Type"], out int parsedType);
+                int.TryParse(information[dynamicSection]["Type"], out int parsedType);
 
                 TwainConnectionInfo connection = new TwainConnectionInfo
                 {
