@@ -60,15 +60,17 @@ namespace QuickScanToolServices
             // Get the existing files in specified directory
             string[] existingShortcutFiles = Directory.GetFiles(desktopLocation, "*.lnk", SearchOption.AllDirectories);
             WshShell shell = new WshShell();
+            string profileID = JsonConvert.SerializeObject(_profilesServices.GetIdFromProfileName(profileName));
             // Subfolders of the desktop are searched as well. The match is a plain substring test
-            // on the arguments, and only the first matching shortcut is deleted.
+            // on the arguments for the profile's ID as CreateShortcut writes it, and only the first
+            // matching shortcut is deleted.
             foreach (string existingShortcut in existingShortcutFiles)
             {
                 // For each shortcut we get the properties
                 IWshShortcut shortcut = (IWshShortcut)shell.CreateShortcut(existingShortcut);
 
                 // Now based on the shortcut arguments we locate and delete the shortcut
-                if (shortcut.Arguments.ToString().Contains(profileName))
+                if (shortcut.Arguments.ToString().Contains(profileID))
                 {
                     File.Delete(existingShortcut);
                     break;
