@@ -33,8 +33,8 @@ namespace QuickScanToolServices
 
         public TwainErrorCode GetDefaultSourceModel(out string device)
         {
-            // The two failure codes replace the device text with a fixed message and return
-            // immediately. Every other code is reported as success.
+            // The two failure codes replace the device text with a fixed message. Every code but
+            // success is returned immediately.
             TwainErrorCode response = GetDefaulSourceModelFromTWAIN(out device);
 
             if (response == TwainErrorCode.TWCC_NOTWAIN)
@@ -46,6 +46,11 @@ namespace QuickScanToolServices
             if (response == TwainErrorCode.TWCC_NOPAPERDETECTED)
             {
                 device = Resource.CONNECTED_TO_NO_DEVICE_CONNECTED;
+                return response;
+            }
+
+            if (response != TwainErrorCode.TWCC_SUCCESS)
+            {
                 return response;
             }
 

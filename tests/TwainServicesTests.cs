@@ -57,6 +57,12 @@ namespace QuickScanToolServices.Tests
             Assert.Equal(TwainErrorCode.TWCC_SUCCESS, services.GetDefaultSourceModel(out device));
             Assert.Equal("Front desk (MF 100) Network scanner.example", device);
 
+            // A TWAIN call that throws is reported with its own code and no description.
+            services.Twain = null;
+            Assert.Equal(TwainErrorCode.TWCC_STATE_6, services.GetDefaultSourceModel(out device));
+            Assert.Equal("", device);
+            services.Twain = new TWAINCommFunctions();
+
             TWAINCommFunctions.DeviceName = null;
             Assert.Equal(TwainErrorCode.TWCC_NOPAPERDETECTED, services.GetDefaultSourceModel(out device));
             Assert.Equal(Resource.CONNECTED_TO_NO_DEVICE_CONNECTED, device);
