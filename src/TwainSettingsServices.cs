@@ -239,7 +239,7 @@ namespace QuickScanToolServices
 
         public TwainErrorCode SetAutoFeedMode(FeedMethod feedMethod)
         {
-            var resultCode = Twain.SetCapability((short)TCapability.AUTOFEEDMODE, 1).ToTwainErrorCode();
+            var resultCode = Twain.SetCapability((short)TCapability.AUTOFEEDMODE, feedMethod == FeedMethod.AutoFeeder ? 1 : 0).ToTwainErrorCode();
             return resultCode;
         }
 

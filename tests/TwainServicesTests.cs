@@ -118,6 +118,12 @@ namespace QuickScanToolServices.Tests
             // The scanner has no sending size and no auto feed mode.
             Assert.NotEqual(TwainErrorCode.TWCC_SUCCESS, services.SetSendingSize(SendingSize.A4));
             Assert.NotEqual(TwainErrorCode.TWCC_SUCCESS, services.SetAutoFeedMode(FeedMethod.AutoFeeder));
+
+            TWAINCommFunctions.Flags[(short)TCapability.AUTOFEEDMODE] = true;
+            services.SetAutoFeedMode(FeedMethod.Manual);
+            Assert.Equal(0, TWAINCommFunctions.Values[(short)TCapability.AUTOFEEDMODE]);
+            services.SetAutoFeedMode(FeedMethod.AutoFeeder);
+            Assert.Equal(1, TWAINCommFunctions.Values[(short)TCapability.AUTOFEEDMODE]);
         }
 
         [Theory]
