@@ -198,9 +198,9 @@ namespace QuickScanToolServices
             }
             catch (Exception ex)
             {
-                // Failures are only logged; the caller gets no indication that nothing was
-                // written.
+                // Failures are logged and passed on, so the caller knows that nothing was written.
                 log.Error("Problem saving the profile", ex);
+                throw;
             }
         }
 

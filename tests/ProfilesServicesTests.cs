@@ -65,6 +65,11 @@ namespace QuickScanToolServices.Tests
             Assert.Empty(Directory.GetFiles(_services.CustomProfilesLocation));
             Assert.Null(_services.LoadProfile("Office"));
             Assert.Null(_services.LoadProfile(""));
+
+            // A folder that cannot be made is reported to the caller.
+            _services.CustomProfilesLocation = Path.Combine(_customFolder, "file");
+            File.WriteAllText(_services.CustomProfilesLocation, "");
+            Assert.ThrowsAny<IOException>(() => _services.SaveProfile(new Profile(), "Office"));
         }
 
         [Fact]
