@@ -368,7 +368,7 @@ namespace QuickScanToolServices
             foreach (string name in profileNames)
             {
                 Profile profile = LoadProfile(name);
-                if (profile.Id.Equals(id))
+                if (profile != null && profile.Id != null && profile.Id.Equals(id))
                 {
                     result = name;
                     return result;

@@ -106,6 +106,9 @@ namespace QuickScanToolServices.Tests
         public void IdAndNameConvertBothWays()
         {
             _services.SaveProfile(new Profile { Id = "id-7" }, "Office");
+            // A profile with no Id and a file that does not load are passed over.
+            _services.SaveProfile(new Profile(), "No Id");
+            File.WriteAllText(Path.Combine(_customFolder, "Broken.xml"), "");
 
             Assert.Equal("id-7", _services.GetIdFromProfileName("Office"));
             Assert.Null(_services.GetIdFromProfileName("Unknown"));
