@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using File = System.IO.File;
 
 namespace QuickScanToolServices
 {
