@@ -72,15 +72,15 @@ namespace QuickScanToolServices
                 // LoadProfile would resolve those names to the default folder.
                 if (profilePaths.Contains(Resource.SCAN_TO_PDF, StringComparer.OrdinalIgnoreCase))
                 {
-                    profilePaths.Remove(Resource.SCAN_TO_PDF);
+                    profilePaths.RemoveAll(p => p.Equals(Resource.SCAN_TO_PDF, StringComparison.OrdinalIgnoreCase));
                 }
                 if (profilePaths.Contains(Resource.SCAN_TO_FOLDER, StringComparer.OrdinalIgnoreCase))
                 {
-                    profilePaths.Remove(Resource.SCAN_TO_FOLDER);
+                    profilePaths.RemoveAll(p => p.Equals(Resource.SCAN_TO_FOLDER, StringComparison.OrdinalIgnoreCase));
                 }
                 if (profilePaths.Contains(Resource.SCAN_TO_EMAIL, StringComparer.OrdinalIgnoreCase))
                 {
-                    profilePaths.Remove(Resource.SCAN_TO_EMAIL);
+                    profilePaths.RemoveAll(p => p.Equals(Resource.SCAN_TO_EMAIL, StringComparison.OrdinalIgnoreCase));
                 }
                 log.Debug("Finished retrieving custom profile names");
                 return profilePaths;
