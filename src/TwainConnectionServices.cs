@@ -35,7 +35,7 @@ namespace QuickScanToolServices
         {
             // The two failure codes replace the device text with a fixed message. Every code but
             // success is returned immediately.
-            TwainErrorCode response = GetDefaulSourceModelFromTWAIN(out device);
+            TwainErrorCode response = GetDefaultSourceModelFromTWAIN(out device);
 
             if (response == TwainErrorCode.TWCC_NOTWAIN)
             {
@@ -55,7 +55,7 @@ namespace QuickScanToolServices
             }
 
             // If the INI files cannot be read, the device text keeps the name TWAIN returned.
-            TwainConnectionInfo twainConnection = GetDefaultSourceModelFromXML();
+            TwainConnectionInfo twainConnection = GetDefaultSourceModelFromIni();
             if (twainConnection != null)
             {
                 device = twainConnection.ToString();
@@ -70,7 +70,7 @@ namespace QuickScanToolServices
         /// This method does no communication to Hardware
         /// </summary>
         /// <returns></returns>
-        private TwainConnectionInfo GetDefaultSourceModelFromXML()
+        private TwainConnectionInfo GetDefaultSourceModelFromIni()
         {
             try
             {
@@ -107,7 +107,7 @@ namespace QuickScanToolServices
             return null;
         }
 
-        private TwainErrorCode GetDefaulSourceModelFromTWAIN(out string device)
+        private TwainErrorCode GetDefaultSourceModelFromTWAIN(out string device)
         {
             log.Debug("Communicating with TWAIN to retrieve default device");
             device = "";
