@@ -125,15 +125,15 @@ namespace QuickScanToolServices
                 List<string> profileNames = profilePaths.Select(profile => Path.GetFileName(profile).Split('.')[0]).ToList();
 
                 // Put Scan to PDF first, then Scan to Folder
-                List<string> jaggedList = profileNames.OrderBy(p => !p.Equals(Resource.SCAN_TO_PDF, StringComparison.OrdinalIgnoreCase))
+                List<string> orderedNames = profileNames.OrderBy(p => !p.Equals(Resource.SCAN_TO_PDF, StringComparison.OrdinalIgnoreCase))
                     .ThenBy(p => !p.Equals(Resource.SCAN_TO_FOLDER, StringComparison.OrdinalIgnoreCase)).ToList();
 
                 // If directory is empty, we add the 3 known default profiles so the software wont crash
-                if (jaggedList.Count == 0)
+                if (orderedNames.Count == 0)
                 {
                     return new List<string>() { Resource.SCAN_TO_PDF, Resource.SCAN_TO_FOLDER, Resource.SCAN_TO_EMAIL };
                 }
-                return jaggedList;
+                return orderedNames;
             }
             catch (DirectoryNotFoundException ex)
             {
@@ -182,10 +182,10 @@ namespace QuickScanToolServices
                 // The profile goes through JSON to XML so the file gets the ProfileListEnclosure
                 // layout that LoadProfile maps back.
                 XmlDocument resultedXML = JsonConvert.DeserializeXmlNode(jsonContent);
-                XmlDeclaration declaratinPiece = resultedXML.CreateXmlDeclaration("1.0", "utf-16", null);
+                XmlDeclaration declaration = resultedXML.CreateXmlDeclaration("1.0", "utf-16", null);
                 // LoadProfile removes the first node, so the declaration has to stay first in the
                 // file.
-                resultedXML.PrependChild(declaratinPiece);
+                resultedXML.PrependChild(declaration);
 
                 if (!Directory.Exists(this.CustomProfilesLocation))
                 {
@@ -233,14 +233,14 @@ namespace QuickScanToolServices
                 doc.RemoveChild(doc.FirstChild);  // Czech Mate! to prevent Newtonsoft Error 'There was an error deserializing the object of type System.String. '?' is an unexpected token. Path '', line 2, position 9.'.    https://stackoverflow.com/questions/2766555/json-net-jsonconvert-deserializexmlnode-how-to-set-xml-version-to-1-0
                 var jsonContent = JsonConvert.SerializeXmlNode(doc, Newtonsoft.Json.Formatting.None, false);
                 // With Ignore, null values in the file leave the model's default values in place.
-                var mappedEnumaration = JsonConvert.DeserializeObject<ProfileListEnclosure>(jsonContent, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
+                var profileEnclosure = JsonConvert.DeserializeObject<ProfileListEnclosure>(jsonContent, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
                 if (profileIsDefault)
                 {
                     // Default profiles always load with normal exposure, whatever their file says.
-                    mappedEnumaration.Profiles.Profile.Exposure = Exposure.Normal;
+                    profileEnclosure.Profiles.Profile.Exposure = Exposure.Normal;
                 }
 
-                return mappedEnumaration.Profiles.Profile;
+                return profileEnclosure.Profiles.Profile;
             }
             catch (Exception ex)
             {
