@@ -72,37 +72,27 @@ namespace QuickScanToolServices
                 Twain.GetCapability((short)TCapability.SUPPORTEDSIZES, ref arr);
                 // Driver codes go through the TWAIN enum to the profile value, and any entry that
                 // converts to 0 is dropped.
-                result.OriginalSizes = arr.Select(s => {
-                                        var convertedValue = (TOriginalSize)Enum.Parse(typeof(TOriginalSize), s.ToString());
-                                        ;return convertedValue.ToJALROVIKValue();
-                                     })
+                result.OriginalSizes = arr.Select(s => ((TOriginalSize)s).ToJALROVIKValue())
                                      .Where(s => s != 0).ToList();
 
                 // Customizable sizes are appended after the standard ones, so duplicates between
                 // the two lists are kept.
                 Twain.GetCapability((short)TCapability.CUSTOMIZABLESIZE, ref arr);
-                result.OriginalSizes.AddRange(arr.Select(s => {
-                    var convertedValue = (TOriginalSize)Enum.Parse(typeof(TOriginalSize), s.ToString());
-                    ; return convertedValue.ToJALROVIKValue();
-                })
-                                     .Where(s => s != 0).ToList());
+                result.OriginalSizes.AddRange(arr.Select(s => ((TOriginalSize)s).ToJALROVIKValue())
+                                     .Where(s => s != 0));
 
                 if (result.OriginalSizes.Count > 0)
                 {
-                    // Moves the first (OriginalSize)1 to the head of the list if it is present.
-                    // For example, [5, 1, 3] becomes [1, 5, 3].
-                    var shouldInsertAsFirst = result.OriginalSizes.Remove((OriginalSize)1);
-                    if (shouldInsertAsFirst)
+                    // Moves the first Letter to the head of the list if it is present.
+                    // For example, [A5, Letter, Ledger] becomes [Letter, A5, Ledger].
+                    if (result.OriginalSizes.Remove(OriginalSize.Letter))
                     {
-                        result.OriginalSizes.Insert(0, (OriginalSize)1);
+                        result.OriginalSizes.Insert(0, OriginalSize.Letter);
                     }
                 }
 
                 Twain.GetCapability((short)TCapability.ORIENTATION, ref arr);
-                result.OriginalOrientations = arr.Select(s => {
-                                        var convertedValue = (TOriginalOrientation)Enum.Parse(typeof(TOriginalOrientation), s.ToString());
-                                        ;return convertedValue.ToJALROVIKValue();
-                                     })
+                result.OriginalOrientations = arr.Select(s => ((TOriginalOrientation)s).ToJALROVIKValue())
                                      .Where(s => s != 0).ToList();
 
                 // Manual is offered only when the automatic feeder is reported. Duplex and
@@ -134,7 +124,7 @@ namespace QuickScanToolServices
                 Twain.GetCapability((short)TCapability.ICXRESOLUTION, ref arr);
                 // MAX is appended whenever the driver returned any resolution, even if every entry
                 // converted to 0.
-                result.Resolutions = arr.Select(s => { return s.ToJALROVIKValue();}).Where(s => s != 0).ToList();
+                result.Resolutions = arr.Select(s => s.ToJALROVIKValue()).Where(s => s != 0).ToList();
                 if (arr.Length > 0)
                 {
                     result.Resolutions.Add(Resolution.MAX);
@@ -144,39 +134,25 @@ namespace QuickScanToolServices
                 Twain.GetCapability((short)TCapability.ICXBITDEPTH, ref arr);
 
                 Twain.GetCapability((short)TCapability.PIXELTYPE, ref arr);
-                result.ColorSettings = arr.Select(s => { 
-                                           var convertedValue = (TColorSettings)Enum.Parse(typeof(TColorSettings), s.ToString());
-                                        ; return convertedValue.ToJALROVIKValue();
-                                     })
+                result.ColorSettings = arr.Select(s => ((TColorSettings)s).ToJALROVIKValue())
                                      .Where(s => s != 0).ToList();
 
                 Twain.GetCapability((short)TCapability.ICXIMAGEQUALITY, ref arr);
-                result.ImageQualities = arr.Select(s => {
-                                            var convertedValue = (TImageQuality)Enum.Parse(typeof(TImageQuality), s.ToString());
-                                            return convertedValue.ToJALROVIKValue(); })
+                result.ImageQualities = arr.Select(s => ((TImageQuality)s).ToJALROVIKValue())
                                      .Where(s => s != 0).ToList();
 
                 Twain.GetCapability((short)TCapability.ICXPAGESIZE, ref arr);
-                result.SendingSizes = arr.Select(s => {
-                                            var convertedValue = (TSendingSize)Enum.Parse(typeof(TSendingSize), s.ToString());
-                                            return convertedValue.ToJALROVIKValue();
-                                         })
+                result.SendingSizes = arr.Select(s => ((TSendingSize)s).ToJALROVIKValue())
                                      .Where(s => s != 0).ToList();
 
                 Twain.GetCapability((short)TCapability.EXPOSURE, ref rangeValue);
-                {
-                    var convertedValue = rangeValue;
-                    // Auto and Manual are always offered once the exposure query returns. Only the
-                    // range values come from the driver.
-                    result.Exposures = new List<Exposure>() { Exposure.Auto, Exposure.Manual };
-                    result.ExposureRange = new ProfileRange { Min = convertedValue.min, Max = convertedValue.max, Step = convertedValue.step, Value = convertedValue.value};
-                }
+                // Auto and Manual are always offered once the exposure query returns. Only the
+                // range values come from the driver.
+                result.Exposures = new List<Exposure>() { Exposure.Auto, Exposure.Manual };
+                result.ExposureRange = new ProfileRange { Min = rangeValue.min, Max = rangeValue.max, Step = rangeValue.step, Value = rangeValue.value};
 
                 Twain.GetCapability((short)TCapability.CONTRAST, ref rangeValue);
-                {
-                    var convertedValue = rangeValue;
-                    result.ContrastRange = new ProfileRange { Min = convertedValue.min, Max = convertedValue.max, Step = convertedValue.step, Value = convertedValue.value };
-                }
+                result.ContrastRange = new ProfileRange { Min = rangeValue.min, Max = rangeValue.max, Step = rangeValue.step, Value = rangeValue.value };
             }
             catch(Exception e)
             {
@@ -193,14 +169,12 @@ namespace QuickScanToolServices
 
         public TwainErrorCode SetOriginalSizes(OriginalSize originalSize)
         {
-            var resultCode = Twain.SetCapability((short)TCapability.SUPPORTEDSIZES, ((int)originalSize.ToTWAINValue())).ToTwainErrorCode();
-            return resultCode;
+            return Twain.SetCapability((short)TCapability.SUPPORTEDSIZES, ((int)originalSize.ToTWAINValue())).ToTwainErrorCode();
         }
 
         public TwainErrorCode SetOriginalOrientation(OriginalOrientation originalOrientation)
         {
-            var resultCode = Twain.SetCapability((short)TCapability.ORIENTATION, ((int)originalOrientation.ToTWAINValue())).ToTwainErrorCode();
-            return resultCode;
+            return Twain.SetCapability((short)TCapability.ORIENTATION, ((int)originalOrientation.ToTWAINValue())).ToTwainErrorCode();
         }
 
         /// <summary>
@@ -239,29 +213,26 @@ namespace QuickScanToolServices
 
         public TwainErrorCode SetAutoFeedMode(FeedMethod feedMethod)
         {
-            var resultCode = Twain.SetCapability((short)TCapability.AUTOFEEDMODE, feedMethod == FeedMethod.AutoFeeder ? 1 : 0).ToTwainErrorCode();
-            return resultCode;
+            return Twain.SetCapability((short)TCapability.AUTOFEEDMODE, feedMethod == FeedMethod.AutoFeeder ? 1 : 0).ToTwainErrorCode();
         }
 
         public TwainErrorCode SetResolution(Resolution resolution)
         {
             // The same value is written to both resolution capabilities. Only the first result is
             // returned.
-            var resultCode = Twain.SetCapability((short)TCapability.ICXRESOLUTION, ((int)resolution.ToTWAINValue())).ToTwainErrorCode();
-            Twain.SetCapability((short)TCapability.ICXRESOLUTION_M, ((int)resolution.ToTWAINValue())).ToTwainErrorCode();
+            var resultCode = Twain.SetCapability((short)TCapability.ICXRESOLUTION, resolution.ToTWAINValue()).ToTwainErrorCode();
+            Twain.SetCapability((short)TCapability.ICXRESOLUTION_M, resolution.ToTWAINValue());
             return resultCode;
         }
 
         public TwainErrorCode SetPixelType(ColorSettings colorSetting)
         {
-            var resultCode = Twain.SetCapability((short)TCapability.PIXELTYPE, ((int)colorSetting.ToTWAINValue())).ToTwainErrorCode();
-            return resultCode;
+            return Twain.SetCapability((short)TCapability.PIXELTYPE, ((int)colorSetting.ToTWAINValue())).ToTwainErrorCode();
         }
 
         public TwainErrorCode SetExposureAuto(bool isAuto)
         {
-            var resultCode = Twain.SetCapability((short)TCapability.EXPOSUREAUTO, isAuto?1:0).ToTwainErrorCode();
-            return resultCode;
+            return Twain.SetCapability((short)TCapability.EXPOSUREAUTO, isAuto?1:0).ToTwainErrorCode();
         }
 
         /// <summary>
@@ -270,15 +241,12 @@ namespace QuickScanToolServices
         /// </summary>
         public TwainErrorCode SetExposure(int value)
         {
-            var resultCode = Twain.SetCapability((short)TCapability.EXPOSURE, value).ToTwainErrorCode();
-            return resultCode;
+            return Twain.SetCapability((short)TCapability.EXPOSURE, value).ToTwainErrorCode();
         }
 
         public TwainErrorCode SetImageQuality(ImageQuality imageQuality)
         {
-            var resultCode = Twain.SetCapability((short)TCapability.ICXIMAGEQUALITY, ((int)imageQuality.ToTWAINValue())).ToTwainErrorCode();
-            return resultCode;
-
+            return Twain.SetCapability((short)TCapability.ICXIMAGEQUALITY, ((int)imageQuality.ToTWAINValue())).ToTwainErrorCode();
         }
 
         /// <summary>
@@ -287,14 +255,12 @@ namespace QuickScanToolServices
         /// </summary>
         public TwainErrorCode SetContrast(int value)
         {
-            var resultCode = Twain.SetCapability((short)TCapability.CONTRAST, value).ToTwainErrorCode();
-            return resultCode;
+            return Twain.SetCapability((short)TCapability.CONTRAST, value).ToTwainErrorCode();
         }
 
         public TwainErrorCode SetSendingSize(SendingSize value)
         {
-            var resultCode = Twain.SetCapability((short)TCapability.ICXPAGESIZE, ((int)value.ToTWAINValue())).ToTwainErrorCode();
-            return resultCode;
+            return Twain.SetCapability((short)TCapability.ICXPAGESIZE, ((int)value.ToTWAINValue())).ToTwainErrorCode();
         }
     }
 }
