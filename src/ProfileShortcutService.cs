@@ -71,7 +71,7 @@ namespace QuickScanToolServices
                 IWshShortcut shortcut = (IWshShortcut)shell.CreateShortcut(existingShortcut);
 
                 // Now based on the shortcut arguments we locate and delete the shortcut
-                if (shortcut.Arguments.ToString().Contains(profileID))
+                if (shortcut.Arguments.Contains(profileID))
                 {
                     File.Delete(existingShortcut);
                     break;
